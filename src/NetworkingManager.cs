@@ -1,6 +1,3 @@
-using GarvaDex;
-using DuoVia.FuzzyStrings;
-using MaterialUI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +6,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
+using DuoNET;
 
 public class NetworkingManager : MonoBehaviour
 {

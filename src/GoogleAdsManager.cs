@@ -1,0 +1,7 @@
+/// <summary>
+/// Total cash bought in app this session.
+/// </summary>
+public static class GoogleAdsManager
+{
+    public static int buyCash;
+}
