@@ -20,13 +20,10 @@ public static class Program
             EngineHost.Run(0.5f);
             Console.WriteLine("Wave " + wave + ": " + auto.boxCount + " blocks fall");
             long coin = game.Coin;
-            // The hero strikes every live block ten times a second until the wave is cleared.
-            bool cleared = EngineHost.RunUntil(() =>
-            {
-                if (Time.frameCount % 5 == 0) SceneBuilder.HitAll(40);
-                return game.Coin > coin;
-            }, 120f);
-            if (!cleared) return Fail("the wave was not cleared");
+            // The hero strikes every live block ten times a second until the wave is broken.
+            if (!EngineHost.RunUntil(() => { if (Time.frameCount % 5 == 0) SceneBuilder.HitAll(40); return auto.boxCount == 0; }, 120f))
+                return Fail("the wave was not broken");
+            if (!EngineHost.RunUntil(() => game.Coin > coin, 5f)) return Fail("the clear was not saved");
             Console.WriteLine("Clear! Coin " + game.Coin + " (+" + (game.Coin - coin) + "), Exp " + game.Exp + ", Level " + game.Level);
         }
         EngineHost.Run(1f);
