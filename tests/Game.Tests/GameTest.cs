@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -31,6 +33,16 @@ public abstract class GameTest
     }
 
     protected static GameManager Game { get { return GameManager.Instance; } }
+
+    /// <summary>
+    /// A field of this player's record on the server stand-in (e.g. "banCodes", "saved").
+    /// </summary>
+    protected static T ServerRecord<T>(string field)
+    {
+        var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        object member = ((IDictionary)server.GetType().GetField("byToken", flags).GetValue(server))[Game.Token];
+        return (T)member.GetType().GetField(field).GetValue(member);
+    }
 
     /// <summary>
     /// Runs frames until the condition holds, failing the test after the given game seconds.

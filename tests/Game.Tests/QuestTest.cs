@@ -1,7 +1,5 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -27,13 +25,7 @@ public class QuestTest : GameTest
         Quests.OnClickShowQuestInfo();
     }
 
-    static List<int> BanCodes()
-    {
-        var flags = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-        object server = typeof(GameTest).GetField("server", flags).GetValue(null);
-        object member = ((IDictionary)server.GetType().GetField("byToken", flags).GetValue(server))[Game.Token];
-        return (List<int>)member.GetType().GetField("banCodes").GetValue(member);
-    }
+    static List<int> BanCodes() { return ServerRecord<List<int>>("banCodes"); }
 
     [Fact]
     public void StartFillsEveryCardAtItsLevelAndSelectsTheFirst()
