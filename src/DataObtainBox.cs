@@ -175,7 +175,7 @@ public class DataObtainBox
     public void OpenStart(ObtainBox box)
     {
         box.UpdateState();
-        NetworkingManager.Instance.BoxStart(index);
+        NetworkingManager.Instance.BoxStart(order);
     }
 
     public BoxState State

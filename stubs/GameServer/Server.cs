@@ -176,7 +176,7 @@ namespace GameServer
 				["user/good.save.php"] = save,
 				["mail/reward.php"] = save,
 				["billing/buy.inapp.php"] = save,
-				["box/open.php"] = save,
+				["box/open.php"] = (m, f) => { save(m, f); return Ok("REMAIN_COIN", m.coin, "REMAIN_CASH", m.cash, "REMAIN_EXP", m.exp, "REMAIN_MASKTOKEN", m.maskToken); },
 				["box/start.php"] = save,
 				["coupon/use.php"] = (m, f) =>
 				{
