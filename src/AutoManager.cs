@@ -216,12 +216,10 @@ public class AutoManager : MonoBehaviour
             useAutoSkillIndex = index;
         }
 
-        // The index here is a position in skillIconList, which skips empty slots, while
-        // SettingSkills passes the deck slot j.
         for (int i = 0; i < skillIconList.Count; i++)
         {
-            skillIconList[i].OnOff(i == index);
-            if (i == index)
+            skillIconList[i].OnOff(skillIconList[i].slot == index);
+            if (skillIconList[i].slot == index)
             {
                 SkillIcon.selectedSkillIcon = skillIconList[i];
             }

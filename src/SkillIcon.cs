@@ -14,7 +14,7 @@ public class SkillIcon : MonoBehaviour
     public GameObject onObj;
 
     private DataSkill skill;
-    private int slot;
+    public int slot;
 
     public void Init(DataSkill skill, int slot)
     {
