@@ -139,6 +139,9 @@ public class BoxTest : GameTest
         Assert.Equal("2,500", info.infoCoinValue.text);
         Assert.Equal("+1 Lv", info.infoExpValue.text);
         Assert.Equal("Mask A ~ Z", info.infoTitle.text);
+        Assert.Equal("Challenge Lv.0", info.infoChallengeValue.text);
+        Assert.StartsWith("Damage", info.infoAddValue[0].text);
+        Assert.StartsWith("Move Speed", info.infoAddValue[1].text);
         Assert.True(info.btnOpenDia.activeSelf && !info.btnOpen.activeSelf && info.btnsForOther.activeSelf);
         info.Quit();
 
