@@ -730,6 +730,7 @@ public class NetworkingManager : MonoBehaviour
 
             if (jObj.ContainsKey("password"))
             {
+                GameManager.Instance.MemberNoInDaeriApi = int.Parse(jObj["mb_no"].ToString());
                 SettingManager.instance.ReceivePassword(jObj["password"].ToString());
             }
         });
@@ -865,7 +866,7 @@ public class NetworkingManager : MonoBehaviour
         {
             Dictionary<string, object> jObj = MiniJson.Deserialize(resultStr) as Dictionary<string, object>;
 
-            if (jObj.ContainsKey("hotRewardCash"))
+            if (jObj.ContainsKey("REMAIN_CASH"))
             {
                 GameManager.Instance.Cash = int.Parse(jObj["REMAIN_CASH"].ToString());
             }

@@ -43,6 +43,8 @@ namespace GameServer
 		const int COUPON_CASH = 100;
 
 		public string Url;
+		/// <summary>Test-only: when non-zero, the next request is answered with this resultCode alone.</summary>
+		public static int NextResultCode;
 		HttpListener listener = new HttpListener();
 		Dictionary<string, Member> byToken = new Dictionary<string, Member>();
 		List<Member> members = new List<Member>();
@@ -60,6 +62,9 @@ namespace GameServer
 			return server;
 		}
 
+		/// <summary>The fields last posted to the save paths by the player of this TOKEN.</summary>
+		public IReadOnlyDictionary<string, string> Saved(string token) { return byToken[token].saved; }
+
 		public void Stop() { listener.Close(); }
 		public void Dispose() { Stop(); }
 
@@ -69,6 +74,12 @@ namespace GameServer
 			{
 				foreach (var kv in f) { if (kv.Key != "TOKEN" && kv.Key != "checksum") { m.saved[kv.Key] = kv.Value; } }
 				return Ok();
+			};
+			// Paths whose rewards and costs the client takes from the answer rather than adding itself.
+			Func<Member, Dictionary<string, string>, Dictionary<string, object>> remain = (m, f) =>
+			{
+				save(m, f);
+				return Ok("REMAIN_COIN", m.coin, "REMAIN_CASH", m.cash, "REMAIN_EXP", m.exp, "REMAIN_MASKTOKEN", m.maskToken);
 			};
 			handlers = new Dictionary<string, Func<Member, Dictionary<string, string>, Dictionary<string, object>>>
 			{
@@ -162,7 +173,7 @@ namespace GameServer
 					m.quests[type] = m.quests.GetValueOrDefault(type) + 1;
 					return Ok("QUEST_LEVEL", m.quests[type]);
 				},
-				["user/ban.php"] = (m, f) => { m.banCodes.Add(Int(f, "ban_code")); return Ok(); },
+				["user/ban.php"] = (m, f) => { m.banCodes.Add(Int(f, "ban_code")); return save(m, f); },
 				["deck/buy.php"] = (m, f) => { m.maxDeckIndex++; return Ok("max_deck_index", m.maxDeckIndex); },
 				["deck/save.php"] = save,
 				["mask/save.php"] = save,
@@ -172,10 +183,10 @@ namespace GameServer
 				["auto/save.php"] = save,
 				["skill/save.php"] = save,
 				["point/save.php"] = save,
-				["point/reset.php"] = save,
+				["point/reset.php"] = remain,
 				["user/good.save.php"] = save,
-				["mail/reward.php"] = save,
-				["billing/buy.inapp.php"] = save,
+				["mail/reward.php"] = remain,
+				["billing/buy.inapp.php"] = remain,
 				["box/open.php"] = save,
 				["box/start.php"] = save,
 				["coupon/use.php"] = (m, f) =>
@@ -233,6 +244,12 @@ namespace GameServer
 			if (!f.ContainsKey("checksum") || f["checksum"] != checksum)
 			{
 				return new Dictionary<string, object> { ["resultCode"] = 450 };
+			}
+			if (NextResultCode != 0)
+			{
+				int code = NextResultCode;
+				NextResultCode = 0;
+				return new Dictionary<string, object> { ["resultCode"] = code };
 			}
 			Member m = null;
 			if (f.ContainsKey("TOKEN") && !byToken.TryGetValue(f["TOKEN"], out m))

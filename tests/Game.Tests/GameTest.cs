@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public abstract class GameTest
 {
-    static GameServer.Server server;
+    protected static GameServer.Server server;
 
     protected GameTest()
     {
