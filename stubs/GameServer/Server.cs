@@ -44,7 +44,7 @@ namespace GameServer
 
 		public string Url;
 		/// <summary>Test-only: when non-zero, the next request is answered with this resultCode alone.</summary>
-		public static int NextResultCode;
+		public static volatile int NextResultCode;
 		HttpListener listener = new HttpListener();
 		Dictionary<string, Member> byToken = new Dictionary<string, Member>();
 		List<Member> members = new List<Member>();
