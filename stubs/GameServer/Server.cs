@@ -20,7 +20,6 @@ namespace GameServer
 			public long coin, exp;
 			public int cash, maskToken, maxDeckIndex;
 			public string nickname = string.Empty, password;
-			public List<int> banCodes = new List<int>();
 			public Dictionary<int, int> quests = new Dictionary<int, int>();
 			public Dictionary<string, string> saved = new Dictionary<string, string>();
 			public HashSet<string> coupons = new HashSet<string>();
@@ -63,7 +62,7 @@ namespace GameServer
 		}
 
 		/// <summary>The fields last posted to the save paths by the player of this TOKEN.</summary>
-		public IReadOnlyDictionary<string, string> Saved(string token) { return byToken[token].saved; }
+		public Dictionary<string, string> Saved(string token) { return byToken[token].saved; }
 
 		public void Stop() { listener.Close(); }
 		public void Dispose() { Stop(); }
@@ -173,7 +172,7 @@ namespace GameServer
 					m.quests[type] = m.quests.GetValueOrDefault(type) + 1;
 					return Ok("QUEST_LEVEL", m.quests[type]);
 				},
-				["user/ban.php"] = (m, f) => { m.banCodes.Add(Int(f, "ban_code")); return save(m, f); },
+				["user/ban.php"] = save,
 				["deck/buy.php"] = (m, f) => { m.maxDeckIndex++; return Ok("max_deck_index", m.maxDeckIndex); },
 				["deck/save.php"] = save,
 				["mask/save.php"] = save,

@@ -64,10 +64,10 @@ public class AccountTest : GameTest
         Net.UserBanCodeUp();
         EngineHost.Run(0.1f);
         Assert.Equal(1, Game.ban_code);
-        Assert.Equal("1", server.Saved(Game.Token)["ban_code"]);
+        Assert.Equal("1", Saved()["ban_code"]);
         Net.UserImediateBan(300);
         EngineHost.Run(0.1f);
-        Assert.Equal("300", server.Saved(Game.Token)["ban_code"]);
+        Assert.Equal("300", Saved()["ban_code"]);
 
         PageManager.Instance.Select("Ban");
         EngineHost.Run(0.1f);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
@@ -10,15 +9,6 @@ public class BoxTest : GameTest
 {
     static BoxInfo Info { get { return UnityEngine.Object.FindObjectsOfType<BoxInfo>()[0]; } }
     static ObtainBox View(int order) { return UnityEngine.Object.FindObjectsOfType<ObtainBox>().First(v => v.transform.GetSiblingIndex() == order); }
-
-    /// <summary>What the server stand-in saved for this player.</summary>
-    internal static Dictionary<string, string> Saved()
-    {
-        const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-        object server = typeof(GameTest).GetField("server", any).GetValue(null);
-        object member = ((System.Collections.IDictionary)server.GetType().GetField("byToken", any).GetValue(server))[Game.Token];
-        return (Dictionary<string, string>)member.GetType().GetField("saved", any).GetValue(member);
-    }
 
     // Slots 0 to 3: a golden (mask) box, a rune box, a pet box and a wooden box, each an hour from opening.
     static void Slots()

@@ -35,8 +35,8 @@ public class DeckTest : GameTest, IDisposable
         Assert.Equal("술수", RuneEffectManager.Instance.GetRuneName(4));
         Assert.Equal(new[] { 0.5f, 1f, 0.5f }, Decks.deckTab.Select(t => t.alpha));
         Assert.Same(DataSkill.GetAt(5).sprite, Auto.activeSkillIcon.sprite);
-        RunUntil(() => BoxTest.Saved().ContainsKey("deckIndex"));
-        Assert.Equal("1", BoxTest.Saved()["deckIndex"]);
+        RunUntil(() => Saved().ContainsKey("deckIndex"));
+        Assert.Equal("1", Saved()["deckIndex"]);
 
         SkillIcon[] icons = Auto.skillIconList.ToArray();
         Decks.SelectDeck(1);

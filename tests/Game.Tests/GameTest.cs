@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Reflection;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -35,13 +33,11 @@ public abstract class GameTest
     protected static GameManager Game { get { return GameManager.Instance; } }
 
     /// <summary>
-    /// A field of this player's record on the server stand-in (e.g. "banCodes", "saved").
+    /// The fields this player last posted, as the server stand-in keeps them.
     /// </summary>
-    protected static T ServerRecord<T>(string field)
+    protected static System.Collections.Generic.Dictionary<string, string> Saved()
     {
-        var flags = BindingFlags.NonPublic | BindingFlags.Instance;
-        object member = ((IDictionary)server.GetType().GetField("byToken", flags).GetValue(server))[Game.Token];
-        return (T)member.GetType().GetField(field).GetValue(member);
+        return server.Saved(Game.Token);
     }
 
     /// <summary>

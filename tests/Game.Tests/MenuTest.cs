@@ -72,7 +72,7 @@ public class MenuTest : GameTest
     {
         DataObtainMask.isChangedMaskOption = true;
         Reload();
-        var saved = ServerRecord<Dictionary<string, string>>("saved");
+        var saved = Saved();
         Assert.False(DataObtainMask.isChangedMaskOption);
         Assert.True(saved.Remove("OBTAIN_MASK"));
         Reload();

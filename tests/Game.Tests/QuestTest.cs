@@ -15,6 +15,7 @@ public class QuestTest : GameTest
     public QuestTest()
     {
         UnityAdsController.showCount = 0;
+        BoxOpenQuest.boxOpenedCount = 0;
         DataChallenge.BestLevel = 0;
         RunUntil(() => Quests.isStartDone);
     }
@@ -24,8 +25,6 @@ public class QuestTest : GameTest
         Card(type).Go();
         Quests.OnClickShowQuestInfo();
     }
-
-    static List<int> BanCodes() { return ServerRecord<List<int>>("banCodes"); }
 
     [Fact]
     public void StartFillsEveryCardAtItsLevelAndSelectsTheFirst()
@@ -132,7 +131,7 @@ public class QuestTest : GameTest
         Quests.OnClickRewardBtn();
         EngineHost.Run(0.5f);
         Assert.Equal(coin + 2500, Game.Coin);
-        Assert.Empty(BanCodes());
+        Assert.False(Saved().ContainsKey("ban_code"));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -163,11 +162,11 @@ public class QuestTest : GameTest
         Quests.UiUpdate();
         Quests.OnClickRewardBtn();
         EngineHost.Run(0.5f);
-        Assert.Equal(new[] { 301 }, BanCodes());
+        Assert.Equal("301", Saved()["ban_code"]);
 
         NetworkingManager.Instance.QuestComplete(new QuestData("1\t5\t3\t0\t0\t0\t0\ta\ta\ta\ta\ta\t0\t-".Split('\t')));
         EngineHost.Run(0.5f);
-        Assert.Equal(new[] { 301, 300 }, BanCodes());
+        Assert.Equal("300", Saved()["ban_code"]);
     }
 
     [Fact]

@@ -33,7 +33,7 @@ public class SaveTest : GameTest
         Assert.Equal(3 * 9 + 10 + 10 - 1 + 10 - 1, Game.TrollToken);
         Assert.Equal(5 * 30, Game.Exp);
         Assert.Equal(1, DeckManager.maxDeckIndex);
-        var saved = server.Saved(Game.Token);
+        var saved = Saved();
         Assert.Equal(DataObtainMask.SaveData, saved["OBTAIN_MASK"]);
         Assert.Equal(DataObtainBox.SaveData, saved["OBTAIN_BOX"]);
         Assert.Equal(RuneManager.SaveData, saved["obtain_rune_data"]);
