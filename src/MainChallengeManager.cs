@@ -51,7 +51,7 @@ public class MainChallengeManager : IngameManagerBase {
 		set {
 			mScore = value;
 			// Dropping to zero or below clears the challenge, and the score is stored as zero.
-			if (mScore < 0) {
+			if (mScore <= 0) {
 				mScore = 0;
 				Clear();
 			}
