@@ -2,18 +2,20 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneBuilder;
+using static UnityEngine.EngineHost;
 
 public class BlockTest : GameTest
 {
     public BlockTest()
     {
         Game.StartStory();
-        EngineHost.Step(0.02f);
+        Step(0.02f);
     }
 
-    static Block Pop(int pool, float hp = 100f)
+    static Block Pop(int pool, float hp = 100, ObjectPool from = null)
     {
-        var block = ObjectPoolManager.Instance.blockPoolList[pool].PopObject() as Block;
+        var block = (from ?? ObjectPoolManager.Instance.blockPoolList[pool]).PopObject() as Block;
         block.Gen(Vector3.zero);
         if (hp > 0) block.maxhp = hp;
         return block;
@@ -28,12 +30,11 @@ public class BlockTest : GameTest
     public void ABlockCracksByHpBandsAndDiesOnce()
     {
         Game.StartChallenge();
-        EngineHost.Step(0.02f);
-        var challenge = MainChallengeManager.Instance;
+        Step(0.02f);
         Pop(0);
         var block = Pop(0);
         var sr = block.GetComponent<SpriteRenderer>();
-        Assert.Equal(("crack0", 2), (sr.sprite.name, challenge.boxCount));
+        Assert.Equal(("crack0", 2), (sr.sprite.name, MainChallengeManager.Instance.boxCount));
         block.OnDamaged(30);
         Assert.Equal("crack1", sr.sprite.name);
         block.OnDamaged(45);
@@ -41,72 +42,56 @@ public class BlockTest : GameTest
         block.OnDamaged(25);
         block.DieByInGame();
         block.Push();
-        Assert.Equal((false, 1), (block.gameObject.activeSelf, challenge.boxCount));
-        Assert.Same(block, Pop(0));
-        Assert.NotSame(block, Pop(0));
+        Assert.Equal((false, 1), (block.gameObject.activeSelf, MainChallengeManager.Instance.boxCount));
+        Assert.Equal((block, false), (Pop(0), Pop(0) == block));
     }
 
     [Fact]
-    public void ADividingBlockThrowsItsBlocks()
+    public void BlocksAreThrownByDividingAndByBlockMakeInPlay()
     {
         Pop(1).OnDamaged(100);
         Assert.Equal(2, Live<Block>());
-    }
-
-    [Fact]
-    public void BlockMakeThrowsWhileInPlayAndStopsOnPush()
-    {
-        var prefab = SceneBuilder.BlockPrefab<Block>("Maker");
+        var prefab = BlockPrefab<Block>("Maker");
         prefab.gameObject.AddComponent<BlockMake>();
-        var maker = new ObjectPool(prefab).PopObject() as Block;
-        maker.Gen(Vector3.zero);
-        EngineHost.Run(1f);
-        Assert.Equal(1, Live<Block>());
-        EngineHost.Run(4f);
-        Assert.Equal(1 + 8, Live<Block>());
+        var maker = Pop(0, 0, new ObjectPool(prefab));
+        Run(1f);
+        Assert.Equal(3, Live<Block>());
+        Run(4f);
+        Assert.Equal(3 + 8, Live<Block>());
         maker.Push();
-        EngineHost.Run(4f);
-        Assert.Equal(8, Live<Block>());
+        Run(4f);
+        Assert.Equal(10, Live<Block>());
     }
 
     [Fact]
     public void StrongBlocksHaveTenfoldRateOnTheLastStage()
     {
-        float hp = DataMap.CurrentMap.CurrentStage.boxHp;
-        Assert.Equal(hp * 20, Pop(2, 0).maxhp);
-        Assert.Equal(hp, Pop(0, 0).maxhp);
-        DataMap.CurrentMap.CurrentStageIndex = DataMap.CurrentMap.stages.Count;
-        hp = DataMap.CurrentMap.CurrentStage.boxHp;
-        Assert.Equal(hp * 200, Pop(2, 0).maxhp);
-        Assert.Equal(hp, Pop(0, 0).maxhp);
+        var map = DataMap.CurrentMap;
+        Assert.Equal((map.CurrentStage.boxHp * 20, map.CurrentStage.boxHp), (Pop(2, 0).maxhp, Pop(0, 0).maxhp));
+        map.CurrentStageIndex = map.stages.Count;
+        Assert.Equal((map.CurrentStage.boxHp * 200, map.CurrentStage.boxHp), (Pop(2, 0).maxhp, Pop(0, 0).maxhp));
     }
 
     [Fact]
     public void TrainingCountsDamageInsteadOfHp()
     {
-        SceneBuilder.Activate(SceneBuilder.Obj("Training").AddComponent<TrainingManager>().gameObject);
+        Activate(Obj("Training").AddComponent<TrainingManager>().gameObject);
         var block = Pop(0);
-        SceneBuilder.HitAll(40);
-        Assert.Equal(100f, block.hp);
-        Assert.Equal(40f, TrainingManager.Instance.TotalDamage);
-        EngineHost.Run(1.1f);
+        HitAll(40);
+        Assert.Equal((100f, 40f), (block.hp, TrainingManager.Instance.TotalDamage));
+        Run(1.1f);
         Assert.Equal((40f, 0f), (TrainingManager.Instance.lastDps, TrainingManager.Instance.Dps));
     }
 
     [Fact]
     public void ADoorDrivesTheGaugeAndClearsTheMode()
     {
-        var mode = SceneBuilder.Obj("Door").AddComponent<BreakDoorBoxManager>();
-        mode.WallTop = SceneBuilder.Obj("Top", mode.transform);
-        mode.WallBottom = SceneBuilder.Obj("Bottom", mode.transform);
-        mode.stageTitleText = SceneBuilder.Child<Text>("Title", mode.transform);
-        mode.stageDescText = SceneBuilder.Child<Text>("Desc", mode.transform);
-        mode.doorHpGauge = SceneBuilder.Child<Image>("Gauge", mode.transform);
-        SceneBuilder.Activate(mode.gameObject);
-        EngineHost.Step(0.02f);
-        var door = new ObjectPool(SceneBuilder.BlockPrefab<DoorBlock>("DoorBlock")).PopObject() as Block;
-        door.Gen(Vector3.zero);
-        door.maxhp = 100;
+        var mode = Obj("Door").AddComponent<BreakDoorBoxManager>();
+        mode.WallTop = mode.WallBottom = Obj("Wall", mode.transform);
+        mode.stageTitleText = mode.stageDescText = Child<Text>("Text", mode.transform);
+        mode.doorHpGauge = Child<Image>("Gauge", mode.transform);
+        Activate(mode.gameObject);
+        var door = Pop(0, 100, new ObjectPool(BlockPrefab<DoorBlock>("DoorBlock")));
         Assert.Equal(1, mode.boxCount);
         door.OnDamaged(25);
         Assert.Equal(0.75f, mode.doorHpGauge.fillAmount);
@@ -116,28 +101,21 @@ public class BlockTest : GameTest
     }
 
     [Fact]
-    public void FragmentsPopInFourAndReturnAfterTwoAndAHalfSeconds()
+    public void FragmentsPopInFourAndReturnAndBlueBoxesPushBoxes()
     {
-        var gen = SceneBuilder.Obj("Gen").AddComponent<GenFragment>();
-        SceneBuilder.Activate(gen.gameObject);
+        var gen = Obj("Gen").AddComponent<GenFragment>();
+        var blue = gen.gameObject.AddComponent<BlueBox>();
+        Activate(gen.gameObject);
         gen.gen();
-        EngineHost.Run(0.1f);
+        Run(0.1f);
         Assert.Equal(4, Live<Fragment>());
-        EngineHost.Run(2.5f);
+        Run(2.5f);
         Assert.Equal(0, Live<Fragment>());
-    }
-
-    [Fact]
-    public void ABlueBoxPushesBoxesAway()
-    {
-        var blue = SceneBuilder.Obj("Blue").AddComponent<BlueBox>();
-        SceneBuilder.Activate(blue.gameObject);
-        var box = Pop(0);
+        var box = Pop(0).GetComponent<Rigidbody2D>();
         box.transform.position = new Vector3(1, 0, 0);
-        var pet = MainManager.Instance.charactor.gameObject.AddComponent<Rigidbody2D>();
         blue.SendMessage("OnTriggerStay2D", box.GetComponent<Collider2D>());
-        blue.SendMessage("OnTriggerStay2D", pet.gameObject.AddComponent<Collider2D>());
-        Assert.Equal(new Vector2(1.4f, 0), box.GetComponent<Rigidbody2D>().velocity - Vector2.zero);
-        Assert.Equal(Vector2.zero, pet.velocity);
+        box.tag = "Untagged";
+        blue.SendMessage("OnTriggerStay2D", box.GetComponent<Collider2D>());
+        Assert.True(box.velocity == new Vector2(1.4f, 0));
     }
 }

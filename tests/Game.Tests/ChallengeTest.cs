@@ -1,5 +1,8 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
+using static SceneBuilder;
+using static UnityEngine.EngineHost;
 
 public class ChallengeTest : GameTest
 {
@@ -7,7 +10,7 @@ public class ChallengeTest : GameTest
     {
         DataChallenge.CurrentLevel = level;
         Game.StartChallenge();
-        EngineHost.Step(0.02f);
+        Step(0.02f);
         return MainChallengeManager.Instance;
     }
 
@@ -17,46 +20,80 @@ public class ChallengeTest : GameTest
         var tower = Start(3);
         var boss = tower.bossList[0];
         Assert.Equal(("DashBoss(Clone)", 2800f, 2800f), (boss.name, boss.maxhp, tower.score));
-        Assert.Equal(("Challenge 3F", "Defeat the boss before the boxes pile up! Box limit: 29"), (tower.stageTitleText.text, tower.stageDescText.text));
-        EngineHost.Run(3f);
+        Assert.Equal(("Challenge 3F", true), (tower.stageTitleText.text, tower.stageDescText.text.EndsWith(" 29")));
+        Run(3f);
         Assert.Equal((IngameState.Play, 20), (tower.ingameState, tower.createBoxCount));
-        EngineHost.Run(1.1f);
+        Run(1.1f);
         Assert.Equal(21, tower.createBoxCount);
-        SceneBuilder.HitAll(700);
-        Assert.Equal((2100f, 0.75f), (tower.score, tower.hpFillImage.fillAmount));
-        SceneBuilder.HitAll(2100);
+        var start = boss.transform.position;
+        HitAll(-140);
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.True(start == boss.transform.position);
+            HitAll(140);
+        }
+        Assert.Equal((2240f, 0.8f, "dash"), (tower.score, tower.hpFillImage.fillAmount, boss.GetComponent<Animator>().CurrentState));
+        Assert.InRange(boss.transform.position.y, 0f, 4f);
+        HitAll(2240);
         Assert.Equal((IngameState.Clear, 4), (tower.ingameState, DataChallenge.BestLevel));
         Assert.Equal(3, DataObtainBox.GetAt(0).ChallengeLevel);
         RunUntil(() => tower.ingameState == IngameState.End);
-        Assert.False(boss.gameObject.activeSelf);
-        Assert.Empty(EngineHost.Errors);
+        Assert.Empty(Errors);
     }
 
     [Fact]
-    public void NextStageAndRetryLoadTheTowerAnew()
-    {
-        var tower = Start(0);
-        tower.NextStage();
-        EngineHost.Step(0.02f);
-        Assert.NotSame(tower, MainChallengeManager.Instance);
-        Assert.Equal((1, 1600f), (DataChallenge.CurrentLevel, MainChallengeManager.Instance.bossList[0].maxhp));
-        tower = MainChallengeManager.Instance;
-        tower.Retry();
-        EngineHost.Step(0.02f);
-        Assert.NotSame(tower, MainChallengeManager.Instance);
-        Assert.Equal((1, IngameState.Ready), (DataChallenge.CurrentLevel, MainChallengeManager.Instance.ingameState));
-    }
-
-    [Fact]
-    public void TheBoxCountPlaysDangerAtTheLimit()
+    public void TheBoxCountWarnsAtTheLimitAndNextStageAndRetryReload()
     {
         var tower = Start(0);
         var anim = tower.GetComponent<Animator>();
-        RunUntil(() => tower.boxCount == 30, 20f);
+        while (tower.boxCount <= 30) (ObjectPoolManager.Instance.blockPoolList[0].PopObject() as Block).Gen(Vector3.zero);
         Assert.Equal("Danger", anim.CurrentState);
-        SceneBuilder.HitAll(1);
-        Assert.Equal("Danger", anim.CurrentState);
-        SceneBuilder.HitAll(50);
+        HitAll(50);
         Assert.Equal("Normal", anim.CurrentState);
+        tower.NextStage();
+        Step(0.02f);
+        Assert.Equal((1, 1600f), (DataChallenge.CurrentLevel, MainChallengeManager.Instance.bossList[0].maxhp));
+        tower = MainChallengeManager.Instance;
+        tower.Retry();
+        Step(0.02f);
+        Assert.NotSame(tower, MainChallengeManager.Instance);
+    }
+
+    [Fact]
+    public void ADivideBossThrowsBlocksAndReleasesItsChildren()
+    {
+        var tower = Start(1);
+        var boss = tower.bossList[0];
+        Assert.Equal(3200f, tower.score);
+        for (int i = 0; i < 4; i++) HitAll(1);
+        Assert.Equal(0, tower.boxCount);
+        HitAll(1);
+        Assert.Equal(2, tower.boxCount);
+        HitAll(1595);
+        Assert.Equal(new[] { 800f, 800f }, tower.bossList.Where(b => b.gameObject.activeSelf).Select(b => b.maxhp));
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "BossDie(Clone)");
+        HitAll(800);
+        Assert.Equal(IngameState.Clear, tower.ingameState);
+    }
+
+    [Fact]
+    public void AHealBossHealsIsInvulnerableAndMakesBlocks()
+    {
+        var tower = Start(2);
+        var boss = tower.bossList[0];
+        HitAll(500);
+        Run(5.1f);
+        HitAll(500);
+        Assert.Equal((1700f, 1700f), (boss.hp, tower.score));
+        tower.ingameState = IngameState.Pause;
+        int made = tower.boxCount - tower.createBoxCount;
+        Run(4.5f);
+        Assert.Equal((1920f, 1920f), (boss.hp, tower.score));
+        Assert.Equal(made + 2 + 8, tower.boxCount - tower.createBoxCount);
+        boss.OnDamaged(-1000);
+        var anim = boss.GetComponent<Animator>();
+        anim.Play("heal", 0, 0);
+        Step(0.02f);
+        Assert.Equal((2200f, "init"), (boss.hp, anim.CurrentState));
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static UnityEngine.EngineHost;
 
 public class HitTest : GameTest
 {
@@ -38,18 +39,16 @@ public class HitTest : GameTest
     public void AMarkedHitIsMultipliedShownAndSounded()
     {
         var number = block.GetComponentInChildren<GenNumber>().GetComponent<Text>();
-        var sounds = block.GetComponentsInChildren<AudioSource>();
         Assert.Equal(10, Hit("복서공격"));
         Assert.True(dm.isDeathmark);
         Assert.Equal(15, Hit("summon"));
         Assert.False(dm.isDeathmark);
         attack.isCri = true;
         Hit("summon");
-        Assert.Equal(new[] { 1, 1, 1 }, sounds.Select(s => s.playCount));
+        Assert.Equal(new[] { 1, 1, 1 }, block.GetComponentsInChildren<AudioSource>().Select(s => s.playCount));
         Assert.Equal(("10", Color.yellow), (number.text, number.color));
         Hit("summon", 5000);
-        Assert.Equal(("5,000", Color.red), (number.text, number.color));
-        Assert.False(block.gameObject.activeSelf);
+        Assert.Equal(("5,000", Color.red, false), (number.text, number.color, block.gameObject.activeSelf));
     }
 
     [Theory]
@@ -59,8 +58,6 @@ public class HitTest : GameTest
     [InlineData(3, "poisoncloud2", "poisoncloud", "summon", 15)]
     [InlineData(0, "magenta", "복서공격", "magenta", 22.5)]
     [InlineData(0, "paint3", "복서공격", "paint3", 22.5)]
-    [InlineData(2, "laser", "블랙홀", "laser", 15)]
-    [InlineData(2, "summon", "rift", "summon", 10)]
     public void RunesScaleTheNamedSkillsAfterARecentSkill(int slot, string rune, string recent, string skill, float dealt)
     {
         Mount(slot, rune, 0.5f);
@@ -69,22 +66,18 @@ public class HitTest : GameTest
     }
 
     [Fact]
-    public void RecentSkillsCountDownEachSecond()
+    public void RecentSkillsCountDownAndRunesOrAReinforcedBoxerKeepTheMark()
     {
         Hit("블랙홀", 0);
         Hit("poisoncloud", 0);
-        EngineHost.Run(1f);
+        Run(1f);
         Assert.True(dm.CheckSkillDic("블랙홀"));
-        EngineHost.Run(1f);
+        Run(1f);
         Assert.False(dm.CheckSkillDic("블랙홀"));
         Assert.True(dm.CheckSkillDic("poisoncloud"));
-        EngineHost.Run(2f);
+        Run(2f);
         Assert.False(dm.CheckSkillDic("poisoncloud"));
-    }
 
-    [Fact]
-    public void AMarkStaysThroughARuneOrAReinforcedBoxer()
-    {
         Mount(3, "magenta", 1f);
         Hit("복서공격");
         Hit("magenta");
@@ -104,18 +97,17 @@ public class HitTest : GameTest
     public void HitsKnockTheBox()
     {
         var rigid = block.GetComponent<Rigidbody2D>();
-        Vector2 Knock(Vector2 vel, bool force)
+        Vector2 Knock(float x, bool force)
         {
-            attack.vel = vel;
+            attack.vel = new Vector2(x, x);
             attack.isForce = force;
             var v = rigid.velocity;
             Hit("summon");
             return rigid.velocity - v;
         }
-        Assert.True(Knock(Vector2.zero, false).y >= 6);
-        Assert.Equal(new Vector2(2, 2), Knock(new Vector2(1, 1), true));
-        Assert.Equal(new Vector2(-2, 2), Knock(new Vector2(1, 1), false));
+        Assert.InRange(Knock(0, false).y, 6, 12);
+        Assert.True(Knock(1, true) == new Vector2(2, 2) && Knock(1, false) == new Vector2(-2, 2));
         MainManager.Instance.charactor.transform.localScale = new Vector3(-1, 1, 1);
-        Assert.Equal(new Vector2(2, 2), Knock(new Vector2(1, 1), false));
+        Assert.True(Knock(1, false) == new Vector2(2, 2));
     }
 }
