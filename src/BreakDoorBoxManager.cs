@@ -26,11 +26,4 @@ public class BreakDoorBoxManager : IngameManagerBase
             NowInstance = this;
         }
     }
-
-    protected override void OnGameInit()
-    {
-        DataMap.DataStage stage = DataMap.CurrentMap.CurrentStage;
-        SetStageInfo(DataMap.CurrentMap.name + " " + stage.index + LocalizeManager.instance.GetString(77), stage.type);
-        Ready();
-    }
 }

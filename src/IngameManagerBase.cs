@@ -107,7 +107,15 @@ public abstract class IngameManagerBase : MonoBehaviour
         Ready();
     }
 
-    protected virtual void OnGameInit() { }
+    /// <summary>
+    /// A story stage's mode shows the stage and gets ready; the challenge and defense modes have their own.
+    /// </summary>
+    protected virtual void OnGameInit()
+    {
+        DataMap.DataStage stage = DataMap.CurrentMap.CurrentStage;
+        SetStageInfo(DataMap.CurrentMap.name + " " + stage.index + LocalizeManager.instance.GetString(77), stage.type);
+        Ready();
+    }
     protected virtual void OnGameReady() { }
     protected virtual void OnGamePlayStart() { }
     protected virtual void OnGameClear() { }

@@ -34,12 +34,6 @@ public class TimeattackManager : IngameManagerBase
         }
     }
 
-    protected override void OnGameInit()
-    {
-        DataMap.DataStage stage = DataMap.CurrentMap.CurrentStage;
-        SetStageInfo(DataMap.CurrentMap.name + " " + stage.index + LocalizeManager.instance.GetString(77), stage.type);
-        Ready();
-    }
 
     protected override void OnGamePlayStart()
     {
