@@ -29,6 +29,7 @@ public class PageManager : MonoBehaviour
         if (selected == null)
             return;
         currentPage = name;
-        selected.SendMessage("OnSelectPage");
+        // Only some pages (the clan ranking) answer it.
+        selected.SendMessage("OnSelectPage", SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -29,6 +29,8 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Escape = 27 }
 
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return EngineHost.keysDown.Contains(key); }
