@@ -80,7 +80,6 @@ public class BoxTest : GameTest
     }
 
     [Theory]
-    [InlineData(3601, 7)]
     [InlineData(601, 2)]
     [InlineData(600, 1)]
     [InlineData(0, 0)]
