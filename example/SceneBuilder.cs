@@ -118,7 +118,9 @@ public static class SceneBuilder
         pools.blockPoolList.Add(new ObjectPool(BlockPrefab<Block>("Block")));
         pools.blockPoolList.Add(new ObjectPool(divide));
         pools.blockPoolList.Add(new ObjectPool(strong));
-        pools.blockPoolList.Add(new ObjectPool(BlockPrefab<GenBlock>("GenBlock")));
+        var gen = BlockPrefab<GenBlock>("GenBlock");
+        gen.gameObject.AddComponent<BlockMake>();
+        pools.blockPoolList.Add(new ObjectPool(gen));
         var fragment = EngineHost.NewPrefab("Fragment");
         fragment.AddComponent<SpriteRenderer>();
         fragment.AddComponent<Rigidbody2D>();
@@ -153,7 +155,7 @@ public static class SceneBuilder
 
     static void Mode(IngameManagerBase mode)
     {
-        mode.gameObject.AddComponent<Animator>();
+        EngineHost.SetAnimationEvent(mode.gameObject.AddComponent<Animator>(), "Danger", "Fail");
         mode.WallTop = Obj("WallTop", mode.transform);
         mode.WallBottom = Obj("WallBottom", mode.transform);
         mode.stageTitleText = Child<Text>("Title", mode.transform);

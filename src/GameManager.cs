@@ -77,13 +77,7 @@ public class GameManager : MonoBehaviour
         DataObtainPet.LoadMember(string.Empty);
         Exp = 0;
 
-        Token = PlayerPrefs.GetString("TOKEN", string.Empty);
-        if (string.IsNullOrEmpty(Token))
-        {
-            Token = Guid.NewGuid().ToString();
-            PlayerPrefs.SetString("TOKEN", Token);
-            PlayerPrefs.Save();
-        }
+        Token = SystemInfo.deviceUniqueIdentifier;
     }
 
     static string Table(string name)

@@ -91,6 +91,18 @@ public abstract class IngameManagerBase : MonoBehaviour
         NetworkingManager.Instance.StartSaveStageClear(box == null ? -1 : box.order, coin, 0, 0, exp, End);
     }
 
+    /// <summary>
+    /// Runs once per game, as the box limit's Danger clip ends it: no save and no box, then End.
+    /// </summary>
+    public void Fail()
+    {
+        if (ingameState == IngameState.Clear || ingameState == IngameState.Fail || ingameState == IngameState.End)
+            return;
+        ingameState = IngameState.Fail;
+        OnGameFail();
+        End();
+    }
+
     public void End()
     {
         ingameState = IngameState.End;

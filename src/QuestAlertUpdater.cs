@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Tells the quest page that its menu button was pressed.
+/// Tells the quest page that its menu button was pressed, and keeps the quest clear mark current.
 /// </summary>
 public class QuestAlertUpdater : MonoBehaviour
 {
@@ -15,6 +15,12 @@ public class QuestAlertUpdater : MonoBehaviour
     {
         if (instance == null)
             instance = this;
+    }
+
+    void Update()
+    {
+        if (QuestManager.Instance != null)
+            QuestManager.Instance.ShowAlertOfQuest();
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Debug, Time, Screen, Input, Application.
+// Stand-in for the Unity engine: Debug, Time, Screen, Input, SystemInfo, Application.
 using System;
 using System.Collections.Generic;
 
@@ -37,6 +37,12 @@ namespace UnityEngine
     }
 
     public enum SystemLanguage { ChineseSimplified = 40, ChineseTraditional = 41, English = 10, Japanese = 22, Korean = 23 }
+
+    public static class SystemInfo
+    {
+        /// <summary>The setting DEVICE_ID when set, else this machine's name.</summary>
+        public static string deviceUniqueIdentifier { get { return Environment.GetEnvironmentVariable("DEVICE_ID") ?? Environment.MachineName; } }
+    }
 
     public static class Application
     {

@@ -17,6 +17,9 @@ public class AccountTest : GameTest
         Assert.Equal("ID: " + no, shown[0]);
         string pw = shown[1].Substring("PW: ".Length);
 
+        NewDevice();
+        SceneBuilder.StartGame();
+        EngineHost.Step(0.02f);
         foreach (var (id, wrong, alert) in new[] { ("0", pw, 424), (no.ToString(), "x", 425) })
         {
             Setting.input_load_id.text = id;
@@ -28,7 +31,6 @@ public class AccountTest : GameTest
         }
 
         var game = Game;
-        string token = Game.Token;
         PlayerPrefs.SetInt("probe", 1);
         Setting.input_load_id.text = no.ToString();
         Setting.input_load_pw.text = pw;
@@ -36,7 +38,9 @@ public class AccountTest : GameTest
         EngineHost.Run(0.1f);
         Assert.False(game);
         Assert.False(PlayerPrefs.HasKey("probe"));
-        Assert.NotEqual(token, Game.Token);
+        Net.MigrationSave();
+        EngineHost.Run(0.1f);
+        Assert.Equal(no, Game.MemberNoInDaeriApi);
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -37,8 +37,37 @@ public class ChallengeTest : GameTest
         HitAll(2240);
         Assert.Equal((IngameState.Clear, 4), (tower.ingameState, DataChallenge.BestLevel));
         Assert.Equal(3, DataObtainBox.GetAt(0).ChallengeLevel);
+        tower.Fail();
+        Assert.Equal(IngameState.Clear, tower.ingameState);
         RunUntil(() => tower.ingameState == IngameState.End);
         Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void TheTowerFailsWhenItsBoxesReachTheLimit()
+    {
+        var tower = Start(3);
+        (int best, string boxes) = (DataChallenge.BestLevel, DataObtainBox.SaveData);
+        RunUntil(() => tower.ingameState > IngameState.Play, 30f);
+        Assert.Equal((IngameState.End, best, boxes), (tower.ingameState, DataChallenge.BestLevel, DataObtainBox.SaveData));
+        Assert.InRange(tower.boxCount, 29, 30);
+        Run(1f);
+        // Nothing was posted for this player, so no stage/save.php either.
+        Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => Saved());
+    }
+
+    [Fact]
+    public void AGenBlockThrowsBlocksFromTheFirstPoolInPlay()
+    {
+        Start(15);
+        Run(1.1f);
+        var at = new Vector3(2, 2, 0);
+        var gen = ObjectPoolManager.Instance.blockPoolList[3].PopObject() as Block;
+        gen.Gen(at);
+        Assert.Equal(8, Object.FindObjectsOfType<Block>().Count(b => b.pool == ObjectPoolManager.Instance.blockPoolList[0] && b.transform.position == at));
+        gen.Push();
+        Run(4.1f);
+        Assert.Equal(8, Object.FindObjectsOfType<Block>().Count(b => b.transform.position == at));
     }
 
     [Fact]

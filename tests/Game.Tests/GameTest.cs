@@ -25,9 +25,18 @@ public abstract class GameTest
             server = GameServer.Server.Start(port);
         }
         Const.URL_BASE = server.Url;
-        PlayerPrefs.DeleteAll();
+        NewDevice();
         SceneBuilder.StartGame();
         EngineHost.Step(0.02f);
+    }
+
+    /// <summary>
+    /// A new device: its own DEVICE_ID, so its own TOKEN and player, and no saved preferences.
+    /// </summary>
+    protected static void NewDevice()
+    {
+        Environment.SetEnvironmentVariable("DEVICE_ID", Guid.NewGuid().ToString());
+        PlayerPrefs.DeleteAll();
     }
 
     protected static GameManager Game { get { return GameManager.Instance; } }

@@ -175,7 +175,7 @@ public class QuestTest : GameTest
         Card(2).Go();
         QuestAlertUpdater.Instance.OnClickQuestPage();
         Assert.Equal(2, Quests.currentIndex);
-        Quests.ShowAlertOfQuest();
+        EngineHost.Step(0.02f);
         Assert.False(Data.BtnQuestClear.activeSelf);
 
         NetworkingManager.Instance.SaveAds(0);
@@ -185,7 +185,10 @@ public class QuestTest : GameTest
         Card(2).Go();
         QuestAlertUpdater.Instance.OnClickQuestPage();
         Assert.Equal(4, Quests.currentIndex);
-        Quests.ShowAlertOfQuest();
+        EngineHost.Step(0.02f);
         Assert.True(Data.BtnQuestClear.activeSelf);
+        Quests.OnClickRewardBtn();
+        EngineHost.Run(0.5f);
+        Assert.False(Data.BtnQuestClear.activeSelf);
     }
 }
