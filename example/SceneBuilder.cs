@@ -10,6 +10,7 @@ public static class SceneBuilder
 {
     public static readonly Sprite Blank = new Sprite("blank");
     static GameObject attacker;
+    static RiftAttack rift;
 
     /// <summary>
     /// Starts the game as the player does: the persistent objects, then the first scene.
@@ -23,6 +24,7 @@ public static class SceneBuilder
         EngineHost.RegisterScene("ClanAttack", BuildClanAttack);
         EngineHost.RegisterScene("MigrationLoad", () => { BuildPersistent(); UnityEngine.SceneManagement.SceneManager.LoadScene("NewMenu"); });
         EngineHost.RegisterScene("NetworkingError", () => Activate(Obj("NetworkingError")));
+        EngineHost.RegisterScene("FacebookExample", BuildFacebookExample);
         BuildPersistent();
         UnityEngine.SceneManagement.SceneManager.LoadScene("NewMenu");
     }
@@ -105,6 +107,26 @@ public static class SceneBuilder
         var boss = go.AddComponent<Boss>();
         Set(boss, "dieEffect", EngineHost.NewPrefab("BossDie"));
         return go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// The rift skill: its "attack" clip throws the follow-up that the rune in slot three calls for.
+    /// </summary>
+    public static RiftAttack RiftPrefab()
+    {
+        if (rift == null)
+        {
+            var followUp = EngineHost.NewPrefab("RiftRune");
+            followUp.AddComponent<Collider2D>();
+            followUp.AddComponent<RiftRuneAttack>();
+            var go = EngineHost.NewPrefab("Rift");
+            go.AddComponent<Collider2D>();
+            EngineHost.SetAnimationEvent(go.AddComponent<Animator>(), "attack", "MakeRuneEffect");
+            rift = go.AddComponent<RiftAttack>();
+            rift.skillname = "rift";
+            rift.skillRiftRune = followUp;
+        }
+        return rift;
     }
 
     static ObjectPoolManager Pools()
@@ -440,6 +462,18 @@ public static class SceneBuilder
         Mode(defense);
         defense.etcTransform = Obj("Etc", go.transform).transform;
         return go;
+    }
+
+    /// <summary>
+    /// The Facebook SDK example scene with its three menus.
+    /// </summary>
+    static void BuildFacebookExample()
+    {
+        var menus = Obj("FacebookMenus");
+        menus.AddComponent<AccessTokenMenu>();
+        menus.AddComponent<AppEvents>();
+        menus.AddComponent<AppLinks>();
+        Activate(menus);
     }
 
     static void BuildClanAttack()

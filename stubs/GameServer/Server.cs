@@ -39,11 +39,12 @@ namespace GameServer
 
 		const int ERROR_CODE = 18101101;
 		const int AD_COOLDOWN_SECONDS = 300;
-		const int COUPON_CASH = 100;
 
 		public string Url;
 		/// <summary>Test-only: when non-zero, the next request is answered with this resultCode alone.</summary>
 		public static volatile int NextResultCode;
+		/// <summary>Test-only: a billing service answers unpaid unless a test's own call sets this.</summary>
+		public static volatile bool Paid;
 		HttpListener listener = new HttpListener();
 		Dictionary<string, Member> byToken = new Dictionary<string, Member>();
 		List<Member> members = new List<Member>();
@@ -185,14 +186,16 @@ namespace GameServer
 				["point/reset.php"] = remain,
 				["user/good.save.php"] = save,
 				["mail/reward.php"] = remain,
-				["billing/buy.inapp.php"] = remain,
+				["billing/buy.inapp.php"] = (m, f) => Paid ? remain(m, f) : Error("The purchase was not paid."),
 				["box/open.php"] = remain,
 				["box/start.php"] = save,
 				["coupon/use.php"] = (m, f) =>
 				{
+					// Issued coupons with their gems, as CODE:gems,CODE:gems.
 					string code = f["code"];
-					if (code.Length < 10 || !m.coupons.Add(code)) { return Error("Invalid coupon."); }
-					m.cash += COUPON_CASH;
+					string[] issued = (Environment.GetEnvironmentVariable("GAME_COUPONS") ?? "").Split(',').Select(c => c.Split(':')).FirstOrDefault(c => c.Length == 2 && c[0] == code);
+					if (issued == null || !m.coupons.Add(code)) { return Error("Invalid coupon."); }
+					m.cash += int.Parse(issued[1]);
 					return Ok("REMAIN_CASH", m.cash);
 				},
 			};
@@ -257,7 +260,11 @@ namespace GameServer
 				members.Add(m);
 				byToken[f["TOKEN"]] = m;
 			}
-			// Posted rewards and costs follow the player's record; a refused request takes them back.
+			// A cost beyond the player's record is refused; posted rewards and costs follow the record, and a
+			// refused request takes them back.
+			if (m != null && Int(f, "needCash") > m.cash) { return Error("Not enough gems."); }
+			if (m != null && Long(f, "needCoin") > m.coin) { return Error("Not enough coins."); }
+			if (m != null && Int(f, "needToken") > m.maskToken) { return Error("Not enough tokens."); }
 			Apply(m, f, 1);
 			var answer = handler(m, f);
 			if ((int)answer["resultCode"] != 200) { Apply(m, f, -1); }

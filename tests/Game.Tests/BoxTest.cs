@@ -19,7 +19,7 @@ public class BoxTest : GameTest
 
     static void Gems()
     {
-        Game.CouponSubmit(Guid.NewGuid().ToString());
+        NetworkingManager.Instance.StartSaveGood(0, 0, 100);
         RunUntil(() => Game.Cash == 100);
     }
 

@@ -18,6 +18,16 @@ public class ClanTest : GameTest
     }
 
     [Fact]
+    public void FoundingAClanWithTooFewGemsIsRefused()
+    {
+        Net.ClanFound("Poor", "hi", 1, 0, 100);
+        EngineHost.Run(0.2f);
+        Assert.Equal(("Not enough gems.", 0), (Game.alertText.text, Game.Cash));
+        Found();
+        Assert.Equal(900, Game.Cash);
+    }
+
+    [Fact]
     public void ClanCallsReachTheirCallbacksAndReloadTheClan()
     {
         string name = Found();

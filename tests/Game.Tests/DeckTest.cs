@@ -61,7 +61,8 @@ public class DeckTest : GameTest, IDisposable
     public void BuyingADeckUnlocksItsTab()
     {
         Decks.SelectDeck(1);
-        Game.Cash = 200;
+        NetworkingManager.Instance.StartSaveGood(0, 1000, 200);
+        EngineHost.Run(0.1f);
         Decks.BuyDeckByDia();
         Assert.False(Decks.canvasBuyDeck.enabled);
         RunUntil(() => DeckManager.maxDeckIndex == 1);
@@ -70,7 +71,6 @@ public class DeckTest : GameTest, IDisposable
         Assert.Equal(1, DeckManager.deckIndex);
 
         Decks.SelectDeck(2);
-        Game.TrollToken = 1000;
         Decks.BuyDeckByToken();
         RunUntil(() => DeckManager.maxDeckIndex == 2);
         Assert.Equal(0, Game.TrollToken);

@@ -97,6 +97,7 @@ public class MenuTest : GameTest
     {
         var field = CouponInputField.instance.inputField;
         var button = Object.FindObjectOfType<BtnCouponReset>().GetComponent<Button>();
+        System.Environment.SetEnvironmentVariable("GAME_COUPONS", "COUPON1234:250,COUPON5678:80");
         int cash = Game.Cash, beeps = Game.audioBeep.playCount;
         field.text = "COUPON123";
         EngineHost.Step(0.02f);
@@ -105,17 +106,21 @@ public class MenuTest : GameTest
         EngineHost.Step(0.02f);
         button.Press();
         EngineHost.Run(0.1f);
-        Assert.Equal(cash + 100, Game.Cash);
+        Assert.Equal(cash + 250, Game.Cash);
         Assert.Equal(beeps + 1, Game.audioBeep.playCount);
         Assert.Equal("", field.text);
         Assert.False(button.interactable);
 
-        field.text = "COUPON1234";
-        EngineHost.Step(0.02f);
-        button.Press();
-        EngineHost.Run(0.1f);
-        Assert.Equal(cash + 100, Game.Cash);
-        Assert.Equal("Invalid coupon.", Game.alertText.text);
+        foreach (var code in new[] { "COUPON1234", "UNISSUED12" })
+        {
+            Game.alertText.text = "";
+            field.text = code;
+            EngineHost.Step(0.02f);
+            button.Press();
+            EngineHost.Run(0.1f);
+            Assert.Equal(cash + 250, Game.Cash);
+            Assert.Equal("Invalid coupon.", Game.alertText.text);
+        }
     }
 
     [Fact]
@@ -139,10 +144,10 @@ public class MenuTest : GameTest
     [Fact]
     public void FacebookMenusReachTheSdkAndShowItsAnswers()
     {
-        var go = new GameObject("FacebookMenus");
-        var token = go.AddComponent<AccessTokenMenu>();
-        var events = go.AddComponent<AppEvents>();
-        var links = go.AddComponent<AppLinks>();
+        SceneManager.LoadScene("FacebookExample");
+        var token = Object.FindObjectOfType<AccessTokenMenu>();
+        var events = Object.FindObjectOfType<AppEvents>();
+        var links = Object.FindObjectOfType<AppLinks>();
         foreach (var label in new[] { "Refresh Access Token", "Log FB App Event", "Get App Link", "Fetch Deferred App Link" }) MenuBase.Press(label);
         EngineHost.Step(0.02f);
         Assert.Equal("Error: No access token to refresh: no user is signed in.", token.Status);

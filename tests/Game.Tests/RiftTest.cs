@@ -14,17 +14,10 @@ public class RiftTest : GameTest
         RunUntil(() => AutoManager.Instance.boxCount > 0);
         var rune = new DataObtainRune(RuneManager.dataRuneList.First(r => r.id == runeId), 0) { moutingIndex = slot };
         RuneEffectManager.Instance.SettingMountingData(new List<DataObtainRune> { rune });
-        var followUp = EngineHost.NewPrefab("RiftRune");
-        followUp.AddComponent<Collider2D>();
-        followUp.AddComponent<RiftRuneAttack>();
-        var go = new GameObject("Rift");
-        var col = go.AddComponent<Collider2D>();
-        var rift = go.AddComponent<RiftAttack>();
+        var rift = Object.Instantiate(SceneBuilder.RiftPrefab());
         rift.damage = 10;
-        rift.skillname = "rift";
-        rift.skillRiftRune = followUp;
-        var anim = go.AddComponent<Animator>();
-        EngineHost.SetAnimationEvent(anim, "attack", "MakeRuneEffect");
+        var col = rift.GetComponent<Collider2D>();
+        var anim = rift.GetComponent<Animator>();
 
         var target = Object.FindObjectsOfType<Block>().First(b => b.gameObject.activeInHierarchy).GetComponent<Damaged>();
         target.OnTriggerEnter2D(col);

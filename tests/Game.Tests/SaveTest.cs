@@ -14,6 +14,7 @@ public class SaveTest : GameTest
         DataObtainPet.Add();
         RuneManager.dataObtainRuneList.Add(new DataObtainRune(RuneManager.dataRuneList[0], 1));
 
+        Net.StartSaveGood(100, 10, 20);
         Net.SaveObtainMaskAndBox(100, 10, 20, 30, 5, 1, 2);
         Net.SaveObtainRune(100, 10, 20, 30, 5, 1, 2);
         Net.SaveObtainPet(100, 10, 20, 30, 5, 1, 2);
@@ -22,7 +23,6 @@ public class SaveTest : GameTest
         Net.StartSaveSkillData(5, 1);
         Net.StartSavePointData(1);
         Net.StartResetPointData(2);
-        Net.StartSaveGood(100, 10, 20);
         Net.DeckBuy(1, 2);
         Net.DeckSave();
         Net.BoxStart(0);
@@ -66,6 +66,13 @@ public class SaveTest : GameTest
         FB.LoggedEvents.Clear();
         Net.StartSaveBuyInApp(3, null);
         EngineHost.Run(0.1f);
+        Assert.Equal(("The purchase was not paid.", coin, cash, token), (Game.alertText.text, Game.Coin, Game.Cash, Game.TrollToken));
+        Assert.Empty(FB.LoggedEvents);
+
+        GameServer.Server.Paid = true;
+        Net.StartSaveBuyInApp(3, null);
+        EngineHost.Run(0.1f);
+        GameServer.Server.Paid = false;
         Assert.Equal(coin + package.rewardCoin, Game.Coin);
         Assert.Equal(cash + package.rewardCash, Game.Cash);
         Assert.Equal(token + package.rewardToken, Game.TrollToken);
