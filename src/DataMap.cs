@@ -64,11 +64,6 @@ public class DataMap
         return _list[index];
     }
 
-    public static int Count
-    {
-        get { return _list.Count; }
-    }
-
     /// <summary>
     /// The story score: stages reached summed over all maps.
     /// </summary>

@@ -60,11 +60,6 @@ public class DataSkill
         return _list[index];
     }
 
-    public static int Count
-    {
-        get { return _list.Count; }
-    }
-
     public static DataSkill GetById(string id)
     {
         return _list.Find(s => s.id == id);

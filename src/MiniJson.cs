@@ -9,26 +9,19 @@ public class MiniJson
 	public static object Deserialize(string json)
 	{
 		if (string.IsNullOrEmpty(json)) { return null; }
-		try
+		var dic = new Dictionary<string, object>();
+		using (JsonDocument doc = JsonDocument.Parse(json))
 		{
-			var dic = new Dictionary<string, object>();
-			using (JsonDocument doc = JsonDocument.Parse(json))
+			foreach (JsonProperty p in doc.RootElement.EnumerateObject())
 			{
-				foreach (JsonProperty p in doc.RootElement.EnumerateObject())
+				switch (p.Value.ValueKind)
 				{
-					switch (p.Value.ValueKind)
-					{
-						case JsonValueKind.String: dic[p.Name] = p.Value.GetString(); break;
-						case JsonValueKind.Number: dic[p.Name] = p.Value.GetRawText(); break;
-						default: dic[p.Name] = p.Value.Clone(); break;
-					}
+					case JsonValueKind.String: dic[p.Name] = p.Value.GetString(); break;
+					case JsonValueKind.Number: dic[p.Name] = p.Value.GetRawText(); break;
+					default: dic[p.Name] = p.Value.Clone(); break;
 				}
 			}
-			return dic;
 		}
-		catch (System.Exception)
-		{
-			return null;
-		}
+		return dic;
 	}
 }

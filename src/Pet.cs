@@ -7,7 +7,6 @@ using UnityEngine;
 public class Pet : MonoBehaviour
 {
     public Vector3 offset = new Vector3(-1, 0, 0);
-    public int attackCount;
 
     public void Ready()
     {
@@ -31,7 +30,6 @@ public class Pet : MonoBehaviour
             if (targets.Length > 0)
             {
                 targets[Random.Range(0, targets.Length)].TriggerOn(attack);
-                attackCount++;
             }
         }
     }

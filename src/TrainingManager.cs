@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -9,11 +8,7 @@ public class TrainingManager : MonoBehaviour
     static TrainingManager instance;
     public static TrainingManager Instance { get { return instance; } }
 
-    /// <summary>
-    /// Damage of the running second; each second it moves into lastDps and starts again at 0.
-    /// </summary>
     public float Dps;
-    public float lastDps;
     public float TotalDamage;
 
     void Awake()
@@ -21,21 +16,6 @@ public class TrainingManager : MonoBehaviour
         if (instance == null)
         {
             instance = this;
-        }
-    }
-
-    void Start()
-    {
-        StartCoroutine(IeDps());
-    }
-
-    IEnumerator IeDps()
-    {
-        while (true)
-        {
-            yield return new WaitForSeconds(1);
-            lastDps = Dps;
-            Dps = 0;
         }
     }
 }

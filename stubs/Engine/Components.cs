@@ -20,7 +20,6 @@ namespace UnityEngine
         public Material() { }
         public Material(Material source) { name = source.name; foreach (var kv in source.floats) floats[kv.Key] = kv.Value; }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
     }
 
     public class Renderer : Component
@@ -91,8 +90,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public int playCount;
-        public bool isPlaying;
-        public void Play() { playCount++; isPlaying = true; }
+        public void Play() { playCount++; }
     }
 
     public class Canvas : Behaviour { }

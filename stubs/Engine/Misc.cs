@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Debug, Time, Screen, Input, SystemInfo, Application.
+// Stand-in for the Unity engine: Debug, Time, Screen, Input, SystemInfo.
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +7,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
     }
 
@@ -42,10 +41,5 @@ namespace UnityEngine
     {
         /// <summary>The setting DEVICE_ID when set, else this machine's name.</summary>
         public static string deviceUniqueIdentifier { get { return Environment.GetEnvironmentVariable("DEVICE_ID") ?? Environment.MachineName; } }
-    }
-
-    public static class Application
-    {
-        public static SystemLanguage systemLanguage = SystemLanguage.English;
     }
 }

@@ -12,11 +12,10 @@ namespace UnityEngine.Advertisements
         public Action<ShowResult> resultCallback;
     }
 
-    // The ad service: every ad is ready and is reported as watched to the end.
+    // The ad service: every ad is reported as watched to the end.
     public static class Advertisement
     {
         public static readonly List<string> Shown = new List<string>();
-        public static bool IsReady(string placementId = null) { return true; }
         public static void Show(string placementId, ShowOptions options)
         {
             Shown.Add(placementId);

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
     {
         internal List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
 
         // Instantiate: listeners on objects inside the cloned hierarchy point at their copies, as persistent calls do.
@@ -36,12 +34,8 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene { public string name; }
-
     public static class SceneManager
     {
-        public static Scene GetActiveScene() { return new Scene { name = EngineHost.CurrentScene }; }
-
         public static void LoadScene(string sceneName)
         {
             foreach (GameObject go in EngineHost.objects.ToArray())

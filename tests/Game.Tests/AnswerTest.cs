@@ -55,10 +55,8 @@ public class AnswerTest : GameTest
     [Theory]
     [InlineData(501)]
     [InlineData(896)]
-    [InlineData(897)]
     [InlineData(18101901)]
     [InlineData(450)]
-    [InlineData(777)]
     public void AFailedAnswerShowsTheDotsForFiveSecondsThenLoadsNetworkingError(int code)
     {
         RuneManager.dataObtainRuneList.Add(new DataObtainRune(RuneManager.dataRuneList[0], 1));

@@ -79,8 +79,6 @@ public class BlockTest : GameTest
         var block = Pop(0);
         HitAll(40);
         Assert.Equal((100f, 40f), (block.hp, TrainingManager.Instance.TotalDamage));
-        Run(1.1f);
-        Assert.Equal((40f, 0f), (TrainingManager.Instance.lastDps, TrainingManager.Instance.Dps));
     }
 
     [Fact]

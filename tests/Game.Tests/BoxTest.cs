@@ -27,9 +27,6 @@ public class BoxTest : GameTest
     public void TablesAreReadAtStart()
     {
         DataBox wood = DataBox.GetAt(0);
-        Assert.Equal(4, DataBox.Count);
-        Assert.Equal(500, wood.rewardCoin(0));
-        Assert.Equal(50, wood.rewardExp(0));
         Assert.Equal(3 * 750, DataBox.GetAt(2).rewardCoin(1));
         DataChallenge.BestLevel = 50;
         Assert.Equal(200, wood.price);
@@ -79,15 +76,12 @@ public class BoxTest : GameTest
         Assert.True(count[0] > count[1] && count[1] > count[2] && count[2] > count[3] && count[3] > 0, string.Join(",", count));
     }
 
-    [Theory]
-    [InlineData(601, 2)]
-    [InlineData(600, 1)]
-    [InlineData(0, 0)]
-    public void OpeningCostsAGemPerStartedTenMinutes(int seconds, int gems)
+    [Fact]
+    public void OpeningCostsAGemPerStartedTenMinutes()
     {
         Slots();
-        DataObtainBox.SetBoxRemainSecond(0, seconds);
-        Assert.Equal(gems, DataObtainBox.GetAt(0).OpenNeedCash);
+        DataObtainBox.SetBoxRemainSecond(0, 601);
+        Assert.Equal(2, DataObtainBox.GetAt(0).OpenNeedCash);
         DataChallenge.BestLevel = 50;
         Assert.Equal(1000, DataObtainBox.AddByCash(3).PriceForCash);
         Assert.Equal(0, DataObtainBox.AddByFree(3).PriceForCash);

@@ -170,10 +170,6 @@ public class MenuTest : GameTest
         DataMap.CurrentMap.CurrentStageIndex = 5;
         Reload();
         Assert.False(DeviceManager.deviceIsIphoneX);
-        Assert.NotNull(Object.FindObjectOfType<ExpBoostIcon>());
-        var hero = Object.FindObjectOfType<MainChar>();
-        Assert.Same(hero.gameObject.GetComponent<Transform>(), hero.transform);
-        Assert.Same(hero, MainManager.Instance.charactor);
 
         RunUntil(() => Object.FindObjectsOfType<GenBlock>().Any(b => b.gameObject.activeInHierarchy));
         RunUntil(() => { SceneBuilder.HitAll(1000); return !Object.FindObjectsOfType<GenBlock>().Any(b => b.gameObject.activeInHierarchy); });

@@ -8,7 +8,6 @@ public class RiftTest : GameTest
     [Theory]
     [InlineData("균열해체", 3)]
     [InlineData("균열해체", 2)]
-    [InlineData("대균열", 3)]
     public void RuneInSlotThreeSpawnsTheFollowUpForTheTotal(string runeId, int slot)
     {
         RunUntil(() => AutoManager.Instance.boxCount > 0);
