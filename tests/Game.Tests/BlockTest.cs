@@ -51,9 +51,7 @@ public class BlockTest : GameTest
     {
         Pop(1).OnDamaged(100);
         Assert.Equal(2, Live<Block>());
-        var prefab = BlockPrefab<Block>("Maker");
-        prefab.gameObject.AddComponent<BlockMake>();
-        var maker = Pop(0, 0, new ObjectPool(prefab));
+        var maker = Pop(3, 0);
         Run(1f);
         Assert.Equal(3, Live<Block>());
         Run(4f);

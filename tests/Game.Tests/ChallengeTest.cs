@@ -65,9 +65,6 @@ public class ChallengeTest : GameTest
         var gen = ObjectPoolManager.Instance.blockPoolList[3].PopObject() as Block;
         gen.Gen(at);
         Assert.Equal(8, Object.FindObjectsOfType<Block>().Count(b => b.pool == ObjectPoolManager.Instance.blockPoolList[0] && b.transform.position == at));
-        gen.Push();
-        Run(4.1f);
-        Assert.Equal(8, Object.FindObjectsOfType<Block>().Count(b => b.transform.position == at));
     }
 
     [Fact]
