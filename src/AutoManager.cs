@@ -441,14 +441,13 @@ public class AutoManager : MonoBehaviour
         {
             if (genedBlocks.Count > 0)
             {
-                foreach (var block in genedBlocks)
+                foreach (var block in genedBlocks.ToArray())
                 {
                     if (block.gameObject.activeInHierarchy == false)
                     {
+                        // The loop runs over a copy, so every inactive block is removed in one pass.
                         genedBlocks.Remove(block);
-                        // Removing while a foreach is running would throw, so the loop stops after
-                        // one removal; at most one block is removed per pass.
-                        break;
+                        continue;
                     }
 
                     if (block.transform.position.y > 10 || block.transform.position.y < -10)

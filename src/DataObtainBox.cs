@@ -328,7 +328,7 @@ public class DataObtainBox
                 return 0;
             // Costs one cash per started ten minutes. For example, 601 seconds cost 2, 600 cost 1,
             // and 0 or less cost 0.
-            return ((this.RemainTime + 599) / 600);
+            return Mathf.Max(0, (this.RemainTime + 599) / 600);
         }
     }
     

@@ -186,6 +186,8 @@ public class NetworkingManager : MonoBehaviour
         WWW web = new WWW(Const.URL_BASE + "clan/join.list.php", form);
         yield return web;
 
+        RequestProcess();
+
         JsonClanList json = JsonUtility.FromJson<JsonClanList>(web.text);
         Debug.Log(web.text);
         Debug.Log(web.error);
@@ -197,8 +199,6 @@ public class NetworkingManager : MonoBehaviour
         {
             GameManager.Instance.Alert(json.error);
         }
-
-        RequestProcess();
     }
 
     public void LoadClan()
@@ -1296,6 +1296,7 @@ public class NetworkingManager : MonoBehaviour
         form.AddFieldWithChecksum("TOKEN", GameManager.Instance.Token);
         form.AddFieldWithChecksum("message", msg);
         form.AddFieldWithChecksum("min_level", minLevel);
+        form.AddFieldWithChecksum("is_private", isPrivate);
         form.AddChecksum();
 
         WWW web = new WWW(Const.URL_BASE + "clan/setting.php", form);

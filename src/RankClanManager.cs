@@ -30,12 +30,12 @@ public class RankClanManager : MonoBehaviour
         {
             Destroy(content.GetChild(i).gameObject);
         }
+        list.Clear();
         var www = new WWW(Const.URL_BASE + "rank/clan.php", form);
         yield return www;
-        // No error check: a failed request's text is parsed as is, and json.clans must not be
-        // null.
+        // A failed request's text is parsed as is; an empty answer leaves the page empty.
         var json = JsonUtility.FromJson<JsonClanList>(www.text);
-        for (var i = 0; i < json.clans.Count; i++)
+        for (var i = 0; json != null && json.clans != null && i < json.clans.Count; i++)
         {
             var go = Instantiate(prefabClanList, content);
             // Ranks are 1-based, in the order the server returns the clans.

@@ -30,6 +30,7 @@ namespace GameServer
 		class Clan
 		{
 			public int id, minLevel, mark, maxMember = 20, runes;
+			public bool isPrivate;
 			public string name, message;
 			public double raidDamage;
 			public List<Member> members = new List<Member>();
@@ -83,7 +84,7 @@ namespace GameServer
 			};
 			handlers = new Dictionary<string, Func<Member, Dictionary<string, string>, Dictionary<string, object>>>
 			{
-				["clan/join.list.php"] = (m, f) => Ok("clans", clans.Where(c => c.members.Count < c.maxMember).Select(Row).ToList()),
+				["clan/join.list.php"] = (m, f) => Ok("clans", clans.Where(c => c.members.Count < c.maxMember && !c.isPrivate).Select(Row).ToList()),
 				["rank/clan.php"] = (m, f) => Ok("clans", clans.OrderByDescending(c => c.raidDamage).Select(Row).ToList()),
 				["clan/get.php"] = InClan((m, f) => Ok("clan", Row(m.clan),
 					"members", m.clan.members.Select(MemberRow).ToList(),
@@ -97,7 +98,7 @@ namespace GameServer
 					Join(m, clan, 0);
 					return Ok("REMAIN_CASH", m.cash, "REMAIN_MASKTOKEN", m.maskToken);
 				},
-				["clan/setting.php"] = InClan((m, f) => { m.clan.message = f["message"]; m.clan.minLevel = Int(f, "min_level"); return Ok(); }),
+				["clan/setting.php"] = InClan((m, f) => { m.clan.message = f["message"]; m.clan.minLevel = Int(f, "min_level"); m.clan.isPrivate = f["is_private"] == "True"; return Ok(); }),
 				["clan/join.php"] = (m, f) =>
 				{
 					Clan clan = clans.Find(c => c.id == Int(f, "clan_id"));

@@ -82,6 +82,8 @@ public class BoxTest : GameTest
         Slots();
         DataObtainBox.SetBoxRemainSecond(0, 601);
         Assert.Equal(2, DataObtainBox.GetAt(0).OpenNeedCash);
+        DataObtainBox.SetBoxRemainSecond(1, -1200);
+        Assert.Equal(0, DataObtainBox.GetAt(1).OpenNeedCash);
         DataChallenge.BestLevel = 50;
         Assert.Equal(1000, DataObtainBox.AddByCash(3).PriceForCash);
         Assert.Equal(0, DataObtainBox.AddByFree(3).PriceForCash);

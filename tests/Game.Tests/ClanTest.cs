@@ -96,6 +96,17 @@ public class ClanTest : GameTest
         Net.FindClan();
         EngineHost.Run(0.1f);
         Assert.Contains(name, Rows(Clan.findContent).Select(r => r.nameText.text));
+        // A private clan is not listed, and a failed list request lets the next one go on.
+        Net.ClanSetting("", 1, true);
+        EngineHost.Run(0.1f);
+        Const.URL_BASE = "http://localhost:1/";
+        Net.FindClan();
+        EngineHost.Run(0.1f);
+        Const.URL_BASE = server.Url;
+        EngineHost.Errors.Clear();
+        Net.FindClan();
+        EngineHost.Run(0.1f);
+        Assert.DoesNotContain(name, Rows(Clan.findContent).Select(r => r.nameText.text));
 
         Net.ClanRaidStart();
         RunUntil(() => EngineHost.CurrentScene == "ClanAttack", 1f);
@@ -107,9 +118,14 @@ public class ClanTest : GameTest
         EngineHost.Run(0.1f);
 
         UnityEngine.SceneManagement.SceneManager.LoadScene("NewMenu");
+        Const.URL_BASE = "http://localhost:1/";
         PageManager.Instance.Select("RankClan");
         EngineHost.Run(0.1f);
         var rank = UnityEngine.Object.FindObjectsOfType<RankClanManager>().Single();
+        Assert.Equal((0, false), (rank.content.childCount, rank.loadingTextObj.activeSelf));
+        Const.URL_BASE = server.Url;
+        PageManager.Instance.Select("RankClan");
+        EngineHost.Run(0.1f);
         var rows = Rows(rank.content);
         Assert.Equal(name, rows[0].nameText.text);
         Assert.Equal(Enumerable.Range(1, rows.Length).Select(i => i.ToString()), rows.Select(r => r.rankText.text));
