@@ -108,12 +108,12 @@ public class Block : PoolableObject, IDamaged
 
     public virtual float OnDamaged(float d)
     {
-        var tOm = DataObtainMask.UsedMask();
-        if (tOm != null)
+        var usedMask = DataObtainMask.UsedMask();
+        if (usedMask != null)
         {
-            if (tOm.Index == AddDamageMaskNum || (tOm.isZMask && tOm.DataForZ.index == AddDamageMaskNum))
+            if (usedMask.Index == AddDamageMaskNum || (usedMask.isZMask && usedMask.DataForZ.index == AddDamageMaskNum))
             {
-                d *= tOm.DistinctValue;
+                d *= usedMask.DistinctValue;
             }
         }
 

@@ -132,26 +132,26 @@ public class Damaged : MonoBehaviour {
 				damage *= RuneEffectManager.Instance.GetRuneEff(2, "poisoncloud2");
 			}
 		} else if(CheckSkillDic("rift")){//대균열
-			float eul = 1;
+			float runeEff = 1;
 			if (a.skillname.Equals ("토네이도")) {
-				eul = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
+				runeEff = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
 			} else if (a.skillname.Equals ("laser")) {
-				eul = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
+				runeEff = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
 			} else if (a.skillname.Equals ("스카이폴")) {
-				eul = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
+				runeEff = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
 			} else if (a.skillname.Equals ("adogen")) {
-				eul = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
+				runeEff = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
 			} else if (a.skillname.Equals ("daggerstorm")) {
-				eul = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
+				runeEff = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
 			} else if (a.skillname.Equals ("hellhound")) {
-				eul = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
+				runeEff = RuneEffectManager.Instance.GetRuneEff(2, a.skillname);
 			}
 
 			// The slot 0 bonus stacks only when one of the listed skills changed the multiplier.
-			if(eul != 1 && RuneEffectManager.Instance.GetRuneName(0).Equals("대균열")) {
-				eul *= RuneEffectManager.Instance.GetRuneEff(0, "대균열");
+			if(runeEff != 1 && RuneEffectManager.Instance.GetRuneName(0).Equals("대균열")) {
+				runeEff *= RuneEffectManager.Instance.GetRuneEff(0, "대균열");
 			}
-			damage *= eul;
+			damage *= runeEff;
 		} else if(CheckSkillDic(DataSkill.GetAt(13).id)) {
 			damage *= RuneEffectManager.Instance.GetRuneEff(3, "poisoncloud2");
 		}
@@ -162,10 +162,10 @@ public class Damaged : MonoBehaviour {
 		// Both animation and sound are guarded because the damage step may disable the box.
 		if(gameObject.activeInHierarchy) anim.Play ("block", 0, 0);
 
-		float temp = idam.OnDamaged(damage);
+		float real = idam.OnDamaged(damage);
 
 		// The last flag marks a killing hit for the number display.
-		genNumber.gen (temp,a.isCri,idam.hp <= 0);
+		genNumber.gen (real,a.isCri,idam.hp <= 0);
 		
 		rigid.AddTorque(Random.Range(-30.0f, 30.0f));
 		// A zero velocity means no direction, so the box is thrown randomly upward.

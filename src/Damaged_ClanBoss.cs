@@ -17,7 +17,7 @@ public class Damaged_ClanBoss : Damaged
         float damage = a.damage;
         // Records that a death mark was active for this hit, which selects audioHits[2] at the
         // end.
-        bool b = false;
+        bool isBomb = false;
         if (deathmark.gameObject.activeInHierarchy)
         {
             damage *= DataSkill.GetById("deathmark").CurrentDamage;
@@ -50,7 +50,7 @@ public class Damaged_ClanBoss : Damaged
             
             else
             { if (a.skillname.Equals(DataSkill.GetAt(9).id) && DataSkill.GetAt(9).ReinforceLevel > 0) { }else { deathmark.gameObject.SetActive(false); } }
-            b = true;
+            isBomb = true;
         }
 
         //죽음표식
@@ -195,7 +195,7 @@ public class Damaged_ClanBoss : Damaged
         // Death mark hits take priority over critical hits, which take priority over normal hits.
         if (gameObject.activeInHierarchy)
         {
-            if (b) audioHits[2].Play();
+            if (isBomb) audioHits[2].Play();
             else if (a.isCri) audioHits[1].Play();
             else audioHits[0].Play();
         }

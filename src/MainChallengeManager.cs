@@ -135,11 +135,11 @@ public class MainChallengeManager : IngameManagerBase {
 			Vector3 right = Camera.main.ViewportToWorldPoint (new Vector3 (0.9f, 1.1f, 1));
 			// Every twentieth box after the first comes from pool 1 at the horizontal centre.
 			if (mCreateBoxCount % 20 == 0 && mCreateBoxCount > 0) {
-				Block fr = ObjectPoolManager.Instance.blockPoolList[1].PopObject () as Block;
-				fr.Gen (new Vector3(0, left.y, 0));
+				Block block = ObjectPoolManager.Instance.blockPoolList[1].PopObject () as Block;
+				block.Gen (new Vector3(0, left.y, 0));
 			} else {
-				Block fr = ObjectPoolManager.Instance.blockPoolList [0].PopObject () as Block;
-				fr.Gen (new Vector3 (Random.Range (left.x, right.x), left.y, 0));
+				Block block = ObjectPoolManager.Instance.blockPoolList [0].PopObject () as Block;
+				block.Gen (new Vector3 (Random.Range (left.x, right.x), left.y, 0));
 			}
 			mCreateBoxCount++;
 			// The delay shrinks by the running count, so after the first box 1.2 becomes 1.15,
@@ -157,8 +157,8 @@ public class MainChallengeManager : IngameManagerBase {
 
 			// A burst of 20 boxes, 0.1 seconds apart, then a 10 second pause.
 			for (int i = 0; i < 20; i++) {
-				Block fr = ObjectPoolManager.Instance.blockPoolList [0].PopObject () as Block;
-				fr.Gen (new Vector3 (Random.Range (left.x, right.x), left.y, 0));
+				Block block = ObjectPoolManager.Instance.blockPoolList [0].PopObject () as Block;
+				block.Gen (new Vector3 (Random.Range (left.x, right.x), left.y, 0));
 				mCreateBoxCount++;
 				yield return new WaitForSeconds (0.1f);
 			}
@@ -172,8 +172,8 @@ public class MainChallengeManager : IngameManagerBase {
 			yield return new WaitForSeconds(delay);
 			Vector3 left = Camera.main.ViewportToWorldPoint (new Vector3 (0.1f, 1.1f, 1));
 			Vector3 right = Camera.main.ViewportToWorldPoint (new Vector3 (0.9f, 1.1f, 1));
-			Block fr = ObjectPoolManager.Instance.blockPoolList [boxIndex].PopObject () as Block;
-			fr.Gen (new Vector3 (Random.Range (left.x, right.x), left.y, 0));
+			Block block = ObjectPoolManager.Instance.blockPoolList [boxIndex].PopObject () as Block;
+			block.Gen (new Vector3 (Random.Range (left.x, right.x), left.y, 0));
 			mCreateBoxCount++;
 		}
 	}
