@@ -317,9 +317,7 @@ public class AutoManager : MonoBehaviour
             rewardCoinRate *= Mathf.Clamp(ClanManager.coinPlus, 1, 1000);
 
             // The cast to long drops the fraction.
-            long v = (long)(DataMap.CurrentMap.CurrentStage.coin * rewardCoinRate);
-
-            return v;
+            return (long)(DataMap.CurrentMap.CurrentStage.coin * rewardCoinRate);
         }
     }
 
@@ -360,9 +358,7 @@ public class AutoManager : MonoBehaviour
             }
             rewardExpRate *= Mathf.Clamp(ClanManager.expPlus, 1, 1000);
 
-            long v = (long)(DataMap.CurrentMap.CurrentStage.exp * rewardExpRate);
-
-            return v;
+            return (long)(DataMap.CurrentMap.CurrentStage.exp * rewardExpRate);
         }
     }
 
@@ -396,25 +392,25 @@ public class AutoManager : MonoBehaviour
 
         Vector3 leftTopPoint = Camera.main.ViewportToWorldPoint(new Vector3(0, 1.1f, 1));
         Vector3 rightTopPoint = Camera.main.ViewportToWorldPoint(new Vector3(1, 1.1f, 1));
-        DataMap.DataStage tStage = DataMap.CurrentMap.CurrentStage;
+        DataMap.DataStage stage = DataMap.CurrentMap.CurrentStage;
         // Stages other than Timeattack read their block counts from stages[index - 1], so stage
         // indexes are taken to start at 1.
-        if (tStage.type != "Timeattack")
+        if (stage.type != "Timeattack")
         {
-            tStage = DataMap.CurrentMap.stages[tStage.index - 1];
+            stage = DataMap.CurrentMap.stages[stage.index - 1];
         }
-        for (int boxIndex = 0; boxIndex < tStage.boxNum.Length; boxIndex++)
+        for (int boxIndex = 0; boxIndex < stage.boxNum.Length; boxIndex++)
         {
-            var tempIndex = boxIndex;
+            var poolIndex = boxIndex;
             // The fifth block type shares the fourth pool.
             if (boxIndex == 4)
             {
-                tempIndex = 3;
+                poolIndex = 3;
             }
 
-            for (int i = 0; i < tStage.boxNum[boxIndex]; i++)
+            for (int i = 0; i < stage.boxNum[boxIndex]; i++)
             {
-                var block = ObjectPoolManager.Instance.blockPoolList[tempIndex].PopObject() as Block;
+                var block = ObjectPoolManager.Instance.blockPoolList[poolIndex].PopObject() as Block;
 
                 // Pooled blocks come back on reuse, so each one is tracked only once.
                 if (this.genedBlocks.Contains(block) == false)
