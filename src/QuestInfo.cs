@@ -47,13 +47,13 @@ public class QuestInfo : MonoBehaviour
         questInfoText.text = GetSubTitleString();
         questStatusText.text = GetStatusString();
         questStatusBarImg.fillAmount = GetNowStatusFloat();
-        rewardCoinText.text = LocalizeManager.GetNumText((long)questData.rewardCoin);
+        rewardCoinText.text = LocalizeManager.GetNumText(questData.rewardCoin);
         rewardDiaText.text = questData.rewardDia.ToString();
         rewardMaskTokenText.text = questData.rewardMaskToken.ToString();
 
         #region rewardExpText
 
-        long rewardExpFromData = (long)questData.rewardExp;
+        long rewardExpFromData = questData.rewardExp;
 
         int originLevel = GameManager.Instance.Level;
 
@@ -104,7 +104,7 @@ public class QuestInfo : MonoBehaviour
         string contents = string.Empty;
         // For type 2 the localized detail is itself the format string and takes needNum; other
         // types wrap the detail in a per-type form string.
-        if (questData.questType == 2)
+        if (questData.questType == QuestDataManager.PLAY_TYPE)
         {
             contents = string.Format(
             questData.localizedQuestDetailDic[LocalizeManager.instance.currentLanguage],
@@ -188,20 +188,20 @@ public class QuestInfo : MonoBehaviour
 
     private float GetNowStatusFloat()
     {
-        long nownumfn = GetNowNumForNeedNum();
+        long nowNum = GetNowNumForNeedNum();
         // Ratio of progress to goal; a needNum of zero gives infinity or NaN before the clamp
         // below.
-        float percent = (float)nownumfn / (float)questData.needNum;
+        float percent = (float)nowNum / (float)questData.needNum;
 
         if (questData.questType.Equals(QuestDataManager.CLAN_RANK))
         {
             // For clan rank lower is better, so the ratio is inverted: goal 100 and rank 400 gives
             // 0.25; rank 0 gives infinity, clamped to 1.
-            percent = (float)questData.needNum / (float)nownumfn;
+            percent = (float)questData.needNum / (float)nowNum;
         }
         if (questData.questType.Equals(QuestDataManager.COPPER_IS_GOD))
         {
-            percent = (float)nownumfn / (float)questData.needNum;
+            percent = (float)nowNum / (float)questData.needNum;
         }
 
         // Clamped to 0..1 so the fill amount and the shown percentage never leave the bar's range.

@@ -14,8 +14,8 @@ public class QuestList : SwiperListBase
     [SerializeField] private Image rewardBtnImg;
 
 
-    private Vector2 ov;
-    private Vector2 tv;
+    private Vector2 unselectedScale;
+    private Vector2 selectedScale;
 
     [SerializeField]
     private Color unableColor;
@@ -38,8 +38,8 @@ public class QuestList : SwiperListBase
         qdm = QuestDataManager.Instance;
         // Scale targets for unselected and selected cards; Update eases toward them by 20 % of the
         // gap each frame.
-        ov = new Vector2(0.6f, 0.6f);
-        tv = new Vector2(1.0f, 1.0f);
+        unselectedScale = new Vector2(0.6f, 0.6f);
+        selectedScale = new Vector2(1.0f, 1.0f);
     }
     private void Start()
     {
@@ -52,9 +52,9 @@ public class QuestList : SwiperListBase
     {
         if (mIsSelect)
         {
-            transform.localScale = Vector2.Lerp(transform.localScale, tv, 0.2f);
+            transform.localScale = Vector2.Lerp(transform.localScale, selectedScale, 0.2f);
         }
-        else transform.localScale = Vector2.Lerp(transform.localScale, ov, 0.2f);
+        else transform.localScale = Vector2.Lerp(transform.localScale, unselectedScale, 0.2f);
     }
     public override void Init(int index)
     {
@@ -198,8 +198,7 @@ public class QuestList : SwiperListBase
     private bool IsMoreQuestByQuestData()
     {
         QuestDataManager qdm = QuestDataManager.Instance;
-        int currIndex = questType;
-        bool isMoreQuest = qdm.QuestDic[currIndex].Count - 1 >= QuestDataManager.Instance.LevelIndexByQuestTypeDic[currIndex];
+        bool isMoreQuest = qdm.QuestDic[questType].Count - 1 >= QuestDataManager.Instance.LevelIndexByQuestTypeDic[questType];
         return isMoreQuest;
     }
 

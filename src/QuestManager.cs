@@ -42,8 +42,7 @@ public class QuestManager : SwiperManagerBase
             var arr = GetComponentsInChildren<SwiperListBase>();
             foreach (var one in arr)
             {
-                var cast = one.GetComponent<QuestList>();
-                questLists.Add(cast);
+                questLists.Add(one.GetComponent<QuestList>());
                 swiperList.Add(one);
             }
 
@@ -202,9 +201,7 @@ public class QuestManager : SwiperManagerBase
         
         QuestDataManager qdm = QuestDataManager.Instance;
         int currIndex = Mathf.Clamp(currentIndex, 0, questLists.Count);
-        int levelIndexByQuestType = currIndex;
-
-        bool isMoreQuest = qdm.QuestDic[levelIndexByQuestType].Count - 1 >= QuestDataManager.Instance.LevelIndexByQuestTypeDic[levelIndexByQuestType];
+        bool isMoreQuest = qdm.QuestDic[currIndex].Count - 1 >= QuestDataManager.Instance.LevelIndexByQuestTypeDic[currIndex];
         return isMoreQuest;
     }
 
