@@ -122,13 +122,13 @@ public class BoxInfo : MonoBehaviour
 
         long expTemp = data.rewardExp(challengeLevel);
 
-        var lPoint = GameManager.Instance.GetLevelUpNum(GameManager.Instance.Exp + expTemp);
+        var levelUpNum = GameManager.Instance.GetLevelUpNum(GameManager.Instance.Exp + expTemp);
 
         // Shows the number of level-ups when the reward would cause any, otherwise the percentage
         // of the current level.
-        if (lPoint >= 1)
+        if (levelUpNum >= 1)
         {
-            infoExpValue.text = string.Format(LocalizeManager.instance.GetString(296), lPoint);
+            infoExpValue.text = string.Format(LocalizeManager.instance.GetString(296), levelUpNum);
         }
         else
         {
@@ -152,17 +152,17 @@ public class BoxInfo : MonoBehaviour
                 infoIcon.sprite = spriteForPet;
                 infoTitle.text = LocalizeManager.instance.GetString(297);
                 infoChallengeValue.text = LocalizeManager.instance.GetString(299);
-                infoAddHint.text = string.Empty; ;
-                infoAddValue[0].text = string.Empty; ;
-                infoAddValue[1].text = string.Empty; ;
+                infoAddHint.text = string.Empty;
+                infoAddValue[0].text = string.Empty;
+                infoAddValue[1].text = string.Empty;
                 break;
             case DataBox.RewardType.RUNE:
                 infoIcon.sprite = spriteForRune;
                 infoTitle.text = LocalizeManager.instance.GetString(298);
                 infoChallengeValue.text = LocalizeManager.instance.GetString(299);
-                infoAddHint.text = string.Empty; ;
-                infoAddValue[0].text = string.Empty; ;
-                infoAddValue[1].text = string.Empty; ;
+                infoAddHint.text = string.Empty;
+                infoAddValue[0].text = string.Empty;
+                infoAddValue[1].text = string.Empty;
                 break;
         }
     }

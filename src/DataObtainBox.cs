@@ -16,7 +16,7 @@ public class DataObtainBox
     /// These are absolute deadlines on the TimeCheckManager.realtimeSinceStartup clock, or -1 when
     /// unset.
     /// </summary>
-    private static int[] boxRemainSeconds = { -1, -1, -1, -1, -1 };
+    private static int[] boxDeadlines = { -1, -1, -1, -1, -1 };
 
     private DataObtainBox(int order, int boxId, int level, bool isFree = false)
     {
@@ -37,7 +37,7 @@ public class DataObtainBox
     {
         // Stores the deadline rather than the duration, and RemainTime subtracts the current
         // clock.
-        boxRemainSeconds[order] = seconds + TimeCheckManager.realtimeSinceStartup;
+        boxDeadlines[order] = seconds + TimeCheckManager.realtimeSinceStartup;
     }
 
     public DataBox Data
@@ -81,7 +81,7 @@ public class DataObtainBox
             if (isImmediatelyOpen)
                 return 0;
             // This goes negative once the deadline passes, and State then reads OPENED.
-            return boxRemainSeconds[order] - TimeCheckManager.realtimeSinceStartup;
+            return boxDeadlines[order] - TimeCheckManager.realtimeSinceStartup;
         }
     }
     /// <summary>
@@ -106,7 +106,7 @@ public class DataObtainBox
     }
     public static string InfoByLevel(int boxId, int level)
     {
-        DataBox Data = DataBox.GetAt(boxId);
+        DataBox data = DataBox.GetAt(boxId);
         
         StringBuilder strBuilder = new StringBuilder();
 
@@ -155,7 +155,7 @@ public class DataObtainBox
         strBuilder.AppendLine();
         strBuilder.Append("</color>");
         strBuilder.Append("<color=#da3610> " + LocalizeManager.instance.GetString(40) );
-        strBuilder.Append(string.Format(LocalizeManager.instance.GetString(41), Data.gradeRangeStr) + "</color>" );
+        strBuilder.Append(string.Format(LocalizeManager.instance.GetString(41), data.gradeRangeStr) + "</color>" );
         return strBuilder.ToString();
     }
 
@@ -164,7 +164,7 @@ public class DataObtainBox
 		// Only slotted boxes own a deadline entry.
 		if (order != -1)
 		{
-			boxRemainSeconds[order] = -1;
+			boxDeadlines[order] = -1;
 
 		}
         order = -1;
