@@ -136,10 +136,10 @@ public class NetworkingManager : MonoBehaviour
         loadingAlert.SetActive(false);
         errorAlert.SetActive(true);
 
-        string[] temp = { ".", "..", "...", string.Empty }; 
+        string[] dots = { ".", "..", "...", string.Empty };
         for(int i=0;i< 10;i++)
         {
-            errorAlertLoading.text = temp[i%temp.Length];
+            errorAlertLoading.text = dots[i%dots.Length];
             yield return new WaitForSeconds(0.5f);
         }
         errorAlert.SetActive(false);
@@ -1163,10 +1163,10 @@ public class NetworkingManager : MonoBehaviour
 
     public void DeckBuy(int needToken,int needDia)
     {
-        StartCoroutine(IeDecBuy(needToken, needDia));
+        StartCoroutine(IeDeckBuy(needToken, needDia));
     }
 
-    IEnumerator IeDecBuy(int needToken,int needDia)
+    IEnumerator IeDeckBuy(int needToken,int needDia)
     {
         yield return StartCoroutine(WatingOtherRequest());
         GameManager.Instance.TrollToken -= needToken;
