@@ -57,14 +57,14 @@ public class DefenseManage : IngameManagerBase {
         // Viewport y 1.3 puts the top wall above the screen. The bottom wall, the etc objects and
         // the character share y 0.2. z is zeroed so they sit on the 2D plane rather than at the
         // camera's depth.
-        Vector3 temp = MainManager.Instance.mainCamera.ViewportToWorldPoint(new Vector2(0.5f, 1.3f));
-        temp.z = 0;
-        WallTop.transform.position = temp;
-        temp = MainManager.Instance.mainCamera.ViewportToWorldPoint(new Vector2(0.5f, 0.2f));
-        temp.z = 0;
-        WallBottom.transform.position = temp;
-        etcTransform.position = temp;
-        MainManager.Instance.charactor.transform.position = temp;
+        Vector3 pos = MainManager.Instance.mainCamera.ViewportToWorldPoint(new Vector2(0.5f, 1.3f));
+        pos.z = 0;
+        WallTop.transform.position = pos;
+        pos = MainManager.Instance.mainCamera.ViewportToWorldPoint(new Vector2(0.5f, 0.2f));
+        pos.z = 0;
+        WallBottom.transform.position = pos;
+        etcTransform.position = pos;
+        MainManager.Instance.charactor.transform.position = pos;
     }
 
     public override void Retry()

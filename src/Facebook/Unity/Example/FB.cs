@@ -24,14 +24,14 @@ namespace Facebook.Unity.Example
                 this.Status = "Logged FB.AppEvent";
                 string logEvent = "fb_mobile_achievement_unlocked";
                 // A null valueToSum logs the event with no numeric value.
-                float? nullable = null;
+                float? valueToSum = null;
                 Dictionary<string, object> parameters = new Dictionary<string, object> {
                     { 
                         "fb_description",
                         "Clicked 'Log AppEvent' button"
                     }
                 };
-                FB.LogAppEvent(logEvent, nullable, parameters);
+                FB.LogAppEvent(logEvent, valueToSum, parameters);
                 LogView.AddLog("You may see results showing up at https://www.facebook.com/analytics/" + FB.AppId);
             }
         }
